@@ -1,0 +1,46 @@
+using System;
+using System.Net;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class VersionValidate : MonoBehaviour
+{
+    private const string NEW_VERSION = "New version\navaliable:";
+
+    [SerializeField] private TMP_Text projectVersion;
+    [SerializeField] private TMP_Text avaliableUpdateText;
+    [SerializeField] private Button buttonToUpdate;
+    [SerializeField] private string url;
+
+    /// <summary>
+    /// Runs a blocking download in Awake, so startup waits until the request finishes or fails.
+    /// </summary>
+    private void Awake()
+    {
+        projectVersion.text = "v." + Application.version;
+        buttonToUpdate.onClick.RemoveAllListeners();
+
+        try
+        {
+            WebClient webClient = new WebClient();
+            string jsonString = webClient.DownloadString(url);
+            VersionData data = JsonUtility.FromJson<VersionData>(jsonString);
+            // Compares version strings as text, not numerically, ignoring case; "1.10" sorts
+            // before "1.9".
+            int versionCompared = string.Compare(Application.version, data.version, StringComparison.OrdinalIgnoreCase);
+            avaliableUpdateText.text = versionCompared < 0 ? NEW_VERSION + " " + data.version : string.Empty;
+            buttonToUpdate.onClick.AddListener(() =>
+            {
+                Application.OpenURL(data.downloadUrl);
+            }
+            );
+            buttonToUpdate.interactable = versionCompared < 0;          
+        }
+        catch (Exception)
+        {
+            avaliableUpdateText.text = string.Empty;
+            buttonToUpdate.interactable = false;
+        }    
+    }
+}
