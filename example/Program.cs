@@ -1,0 +1,24 @@
+using System;
+using UnityEngine;
+
+// Starts the app as the engine does: loads the main scene, then runs the terminal's commands, one
+// frame after each, until the input ends or the app quits.
+bool quit = false;
+Application.quitting += () => quit = true;
+Scene.Load();
+Player.Frame();
+Console.WriteLine(Terminal.COMMANDS);
+Terminal.Show();
+string line;
+while (!quit && (line = Console.ReadLine()) != null)
+{
+    try
+    {
+        Terminal.Execute(line);
+    }
+    catch (Exception exception) when (exception is FormatException || exception is ArgumentException || exception is IndexOutOfRangeException)
+    {
+        Console.WriteLine(Terminal.COMMANDS);
+    }
+    Terminal.Show();
+}
