@@ -26,9 +26,9 @@ public class VersionValidate : MonoBehaviour
             WebClient webClient = new WebClient();
             string jsonString = webClient.DownloadString(url);
             VersionData data = JsonUtility.FromJson<VersionData>(jsonString);
-            // Compares version strings as text, not numerically, ignoring case; "1.10" sorts
-            // before "1.9".
-            int versionCompared = string.Compare(Application.version, data.version, StringComparison.OrdinalIgnoreCase);
+            // Compares the versions as numbers, so "1.10" is newer than "1.9"; one that does not
+            // parse throws and is handled below.
+            int versionCompared = Version.Parse(Application.version).CompareTo(Version.Parse(data.version));
             avaliableUpdateText.text = versionCompared < 0 ? NEW_VERSION + " " + data.version : string.Empty;
             buttonToUpdate.onClick.AddListener(() =>
             {
