@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public static class Player
     {
-        public const double FRAME_SECONDS = 0.02;
+        private const double FRAME_SECONDS = 0.02;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> pendingStarts = new List<MonoBehaviour>();
@@ -22,7 +22,7 @@ namespace UnityEngine
 
         private static readonly FrameContext context = new FrameContext();
 
-        public static double time { get; private set; }
+        internal static double time { get; private set; }
 
         /// <summary>
         /// Destroys the objects of the scene loaded before, lets build create the new ones and fill
