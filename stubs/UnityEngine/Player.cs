@@ -63,9 +63,10 @@ namespace UnityEngine
         {
             SynchronizationContext.SetSynchronizationContext(context);
             time += FRAME_SECONDS;
+            pendingStarts.RemoveAll(behaviour => behaviour.destroyed);
             foreach (MonoBehaviour behaviour in pendingStarts.ToList())
             {
-                if (!behaviour.destroyed && behaviour.gameObject.activeInHierarchy)
+                if (behaviour.gameObject.activeInHierarchy)
                 {
                     pendingStarts.Remove(behaviour);
                     behaviour.started = true;
