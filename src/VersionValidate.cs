@@ -23,7 +23,7 @@ public class VersionValidate : MonoBehaviour
 
         try
         {
-            WebClient webClient = new WebClient();
+            using WebClient webClient = new WebClient();
             string jsonString = webClient.DownloadString(url);
             VersionData data = JsonUtility.FromJson<VersionData>(jsonString);
             // Compares the versions as numbers, so "1.10" is newer than "1.9"; one that does not
