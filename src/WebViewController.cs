@@ -25,6 +25,7 @@ public class WebViewController : MonoBehaviour
     private FadeControll webFade;
     private IWithMutableAudio mutableWebView;
     private string url;
+    private Coroutine notificationCoroutine;
 
     private void Awake()
     {
@@ -144,9 +145,13 @@ public class WebViewController : MonoBehaviour
 
     private void ShowNotification(string title)
     {
-        // Stops earlier notification timers so a new message is not cleared early.
-        StopAllCoroutines();
-        StartCoroutine(ShowNotificationCoroutine(title));
+        // Stops only the earlier notification timer, so a new message is not cleared early and a
+        // pending delayed show still runs.
+        if (notificationCoroutine != null)
+        {
+            StopCoroutine(notificationCoroutine);
+        }
+        notificationCoroutine = StartCoroutine(ShowNotificationCoroutine(title));
     }
 
     private IEnumerator ShowNotificationCoroutine(string title)
