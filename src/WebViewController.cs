@@ -34,12 +34,11 @@ public class WebViewController : MonoBehaviour
 
     public void Init(string url, TransparentWindow transparentWindow, bool muted)
     {
-        // Despite its name, sameUrl is true when the URL changed.
-        bool sameUrl = this.url != url;
+        bool urlChanged = this.url != url;
         this.url = url;
         notificationText.gameObject.SetActive(true);
 
-        if (webView != null && !sameUrl)
+        if (webView != null && !urlChanged)
         {
             // Same URL with an existing view: fades it back in and reapplies mute after a short
             // delay instead of reloading.
